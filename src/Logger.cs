@@ -4,6 +4,15 @@ using System.Windows.Forms;
 
 namespace LordsMonitor
 {
+    public enum LogType
+    {
+        L_NONE,
+        L_EVENT,
+        L_CRASH,
+        L_DEBUG,
+        L_ERROR
+    }
+
     public class Logger
     {
         private RichTextBox TextEventLog;

@@ -1,0 +1,91 @@
+namespace LordsMonitor
+{
+    partial class StatusForm
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            this.TextEventLog = new System.Windows.Forms.RichTextBox();
+            this.OptionsPanel = new System.Windows.Forms.FlowLayoutPanel();
+            this.AutoRestartBox = new System.Windows.Forms.CheckBox();
+            this.MinimizeToTrayBox = new System.Windows.Forms.CheckBox();
+            this.ClearLogButton = new System.Windows.Forms.Button();
+            this.TrayIcon = new System.Windows.Forms.NotifyIcon(this.components);
+            this.OptionsPanel.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // TextEventLog
+            // 
+            this.TextEventLog.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.TextEventLog.Name = "TextEventLog";
+            this.TextEventLog.ReadOnly = true;
+            // 
+            // OptionsPanel
+            // 
+            this.OptionsPanel.AutoSize = true;
+            this.OptionsPanel.Controls.Add(this.AutoRestartBox);
+            this.OptionsPanel.Controls.Add(this.MinimizeToTrayBox);
+            this.OptionsPanel.Controls.Add(this.ClearLogButton);
+            this.OptionsPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.OptionsPanel.Name = "OptionsPanel";
+            // 
+            // AutoRestartBox
+            // 
+            this.AutoRestartBox.AutoSize = true;
+            this.AutoRestartBox.Name = "AutoRestartBox";
+            this.AutoRestartBox.Text = "Auto restart";
+            this.AutoRestartBox.CheckedChanged += new System.EventHandler(this.AutoRestartBox_CheckedChanged);
+            // 
+            // MinimizeToTrayBox
+            // 
+            this.MinimizeToTrayBox.AutoSize = true;
+            this.MinimizeToTrayBox.Name = "MinimizeToTrayBox";
+            this.MinimizeToTrayBox.Text = "Minimize to tray";
+            this.MinimizeToTrayBox.CheckedChanged += new System.EventHandler(this.MinimizeToTrayBox_CheckedChanged);
+            // 
+            // ClearLogButton
+            // 
+            this.ClearLogButton.AutoSize = true;
+            this.ClearLogButton.Name = "ClearLogButton";
+            this.ClearLogButton.Text = "Clear log";
+            this.ClearLogButton.Click += new System.EventHandler(this.ClearLogButton_Click);
+            // 
+            // TrayIcon
+            // 
+            this.TrayIcon.Text = "LordsMonitor";
+            this.TrayIcon.DoubleClick += new System.EventHandler(this.TrayIcon_DoubleClick);
+            // 
+            // StatusForm
+            // 
+            this.ClientSize = new System.Drawing.Size(600, 400);
+            this.Controls.Add(this.TextEventLog);
+            this.Controls.Add(this.OptionsPanel);
+            this.Name = "StatusForm";
+            this.Text = "LordsMonitor";
+            this.Resize += new System.EventHandler(this.StatusForm_Resize);
+            this.Shown += new System.EventHandler(this.StatusForm_Shown);
+            this.OptionsPanel.ResumeLayout(false);
+            this.OptionsPanel.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+
+        private System.Windows.Forms.RichTextBox TextEventLog;
+        private System.Windows.Forms.FlowLayoutPanel OptionsPanel;
+        private System.Windows.Forms.CheckBox AutoRestartBox;
+        private System.Windows.Forms.CheckBox MinimizeToTrayBox;
+        private System.Windows.Forms.Button ClearLogButton;
+        private System.Windows.Forms.NotifyIcon TrayIcon;
+    }
+}
