@@ -81,11 +81,11 @@ namespace LordsMonitor
             this.PerformLayout();
         }
 
-        private System.Windows.Forms.RichTextBox TextEventLog;
-        private System.Windows.Forms.FlowLayoutPanel OptionsPanel;
-        private System.Windows.Forms.CheckBox AutoRestartBox;
-        private System.Windows.Forms.CheckBox MinimizeToTrayBox;
-        private System.Windows.Forms.Button ClearLogButton;
-        private System.Windows.Forms.NotifyIcon TrayIcon;
+        internal System.Windows.Forms.RichTextBox TextEventLog;
+        internal System.Windows.Forms.FlowLayoutPanel OptionsPanel;
+        internal System.Windows.Forms.CheckBox AutoRestartBox;
+        internal System.Windows.Forms.CheckBox MinimizeToTrayBox;
+        internal System.Windows.Forms.Button ClearLogButton;
+        internal System.Windows.Forms.NotifyIcon TrayIcon;
     }
 }

@@ -48,7 +48,7 @@ namespace LordsMonitor
 
         private void StatusForm_Resize(object sender, EventArgs e)
         {
-            if (WindowState == FormWindowState.Minimized && MinimizeToTrayBox.Checked)
+            if (WindowState == FormWindowState.Minimized && MinimizeToTrayBox.Checked && !TrayIcon.Visible)
             {
                 Hide();
                 TrayIcon.Visible = true;
