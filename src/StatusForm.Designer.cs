@@ -22,52 +22,43 @@ namespace LordsMonitor
             this.MinimizeToTrayBox = new System.Windows.Forms.CheckBox();
             this.ClearLogButton = new System.Windows.Forms.Button();
             this.TrayIcon = new System.Windows.Forms.NotifyIcon(this.components);
+            this.MonitorTimer = new System.Windows.Forms.Timer(this.components);
             this.OptionsPanel.SuspendLayout();
             this.SuspendLayout();
-            // 
-            // TextEventLog
-            // 
+
             this.TextEventLog.Dock = System.Windows.Forms.DockStyle.Fill;
             this.TextEventLog.Name = "TextEventLog";
             this.TextEventLog.ReadOnly = true;
-            // 
-            // OptionsPanel
-            // 
+
             this.OptionsPanel.AutoSize = true;
             this.OptionsPanel.Controls.Add(this.AutoRestartBox);
             this.OptionsPanel.Controls.Add(this.MinimizeToTrayBox);
             this.OptionsPanel.Controls.Add(this.ClearLogButton);
             this.OptionsPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.OptionsPanel.Name = "OptionsPanel";
-            // 
-            // AutoRestartBox
-            // 
+
             this.AutoRestartBox.AutoSize = true;
             this.AutoRestartBox.Name = "AutoRestartBox";
             this.AutoRestartBox.Text = "Auto restart";
             this.AutoRestartBox.CheckedChanged += new System.EventHandler(this.AutoRestartBox_CheckedChanged);
-            // 
-            // MinimizeToTrayBox
-            // 
+
             this.MinimizeToTrayBox.AutoSize = true;
             this.MinimizeToTrayBox.Name = "MinimizeToTrayBox";
             this.MinimizeToTrayBox.Text = "Minimize to tray";
             this.MinimizeToTrayBox.CheckedChanged += new System.EventHandler(this.MinimizeToTrayBox_CheckedChanged);
-            // 
-            // ClearLogButton
-            // 
+
             this.ClearLogButton.AutoSize = true;
             this.ClearLogButton.Name = "ClearLogButton";
             this.ClearLogButton.Text = "Clear log";
             this.ClearLogButton.Click += new System.EventHandler(this.ClearLogButton_Click);
-            // 
-            // TrayIcon
-            // 
+
             this.TrayIcon.Text = "LordsMonitor";
             this.TrayIcon.DoubleClick += new System.EventHandler(this.TrayIcon_DoubleClick);
-            // 
-            // StatusForm
-            // 
+
+            this.MonitorTimer.Enabled = true;
+            this.MonitorTimer.Interval = 1000;
+            this.MonitorTimer.Tick += new System.EventHandler(this.MonitorTimer_Tick);
+
             this.ClientSize = new System.Drawing.Size(600, 400);
             this.Controls.Add(this.TextEventLog);
             this.Controls.Add(this.OptionsPanel);
@@ -82,10 +73,11 @@ namespace LordsMonitor
         }
 
         internal System.Windows.Forms.RichTextBox TextEventLog;
-        internal System.Windows.Forms.FlowLayoutPanel OptionsPanel;
-        internal System.Windows.Forms.CheckBox AutoRestartBox;
+        private System.Windows.Forms.FlowLayoutPanel OptionsPanel;
+        private System.Windows.Forms.CheckBox AutoRestartBox;
         internal System.Windows.Forms.CheckBox MinimizeToTrayBox;
         internal System.Windows.Forms.Button ClearLogButton;
         internal System.Windows.Forms.NotifyIcon TrayIcon;
+        private System.Windows.Forms.Timer MonitorTimer;
     }
 }

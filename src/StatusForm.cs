@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
@@ -8,6 +10,10 @@ namespace LordsMonitor
     {
         public static StatusForm Instance;
         private Logger logger;
+        internal Process bot;
+        private DateTime botStarted = DateTime.MinValue;
+        private DateTime waitStart = DateTime.Now;
+        private bool exitAsked;
 
         public StatusForm()
         {
@@ -60,6 +66,57 @@ namespace LordsMonitor
             Show();
             WindowState = FormWindowState.Normal;
             TrayIcon.Visible = false;
+        }
+
+        private void MonitorTimer_Tick(object sender, EventArgs e)
+        {
+            string fileName = Config.getSetting<string>("FileName");
+            bool autoRestart = Config.getSetting<bool>("AutoRestart");
+            if (bot == null)
+            {
+                // Without "Auto restart" the bot is started only the first time.
+                if ((botStarted == DateTime.MinValue || autoRestart)
+                    && DateTime.Now >= waitStart.AddSeconds(Config.getSetting<int>("StartWaitTime")))
+                {
+                    StartBot(fileName);
+                }
+            }
+            else if (bot.HasExited)
+            {
+                if (exitAsked)
+                {
+                    logger.LogTextEvent(fileName + " closed", LogType.L_EVENT);
+                }
+                else
+                {
+                    logger.LogTextEvent(fileName + " stopped with exit code " + bot.ExitCode, LogType.L_CRASH);
+                }
+                bot = null;
+                waitStart = DateTime.Now;
+            }
+            else if (autoRestart && !exitAsked
+                && DateTime.Now >= botStarted.AddMinutes(Config.getSetting<int>("RestartTime")))
+            {
+                exitAsked = true;
+                logger.LogTextEvent("Restarting " + fileName, LogType.L_EVENT);
+                MessageServer.SendAppMessage("exit");
+            }
+        }
+
+        private void StartBot(string fileName)
+        {
+            try
+            {
+                bot = Process.Start(Path.Combine(Config.getAppDirectory(), fileName + ".exe"));
+                botStarted = DateTime.Now;
+                exitAsked = false;
+                logger.LogTextEvent("Started " + fileName, LogType.L_EVENT);
+            }
+            catch (Exception ex)
+            {
+                logger.LogTextEvent(ex.Message, LogType.L_ERROR);
+                waitStart = DateTime.Now;
+            }
         }
     }
 }

@@ -15,10 +15,7 @@ namespace LordsMonitor.Tests
         static readonly string[] DefaultSettings;
         static readonly StatusForm Form;
 
-        /// <summary>
-        /// One window for the whole run, as the program has it: Config loads its settings once per
-        /// process, and the window's own thread pumps its messages.
-        /// </summary>
+        // One window, on a thread of its own, for the whole run: Config loads its settings once.
         static MonitorTests()
         {
             File.Delete(SettingsPath);
@@ -136,6 +133,26 @@ namespace LordsMonitor.Tests
                 .Invoke(Form.TrayIcon, new object[] { EventArgs.Empty }));
             WaitFor(() => OnUi(() => Form.Visible && Form.WindowState == FormWindowState.Normal && !Form.TrayIcon.Visible));
             OnUi(() => Form.MinimizeToTrayBox.Checked = false);
+        }
+
+        [Fact]
+        public void BotIsStartedThenRestartedAfterACrashAndOnSchedule()
+        {
+            string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LordsMobileBot");
+            Func<int> starts = () => LogLines().Count(l => l.EndsWith("[ EVENT ] Started " + fileName));
+            Config.setSetting("FileName", fileName);
+            Config.setSetting("StartWaitTime", 1);
+            WaitFor(() => starts() == 1 && Logged("] LordsMobileBot started"));
+
+            OnUi(() => Form.bot).Kill();
+            WaitFor(() => Logged("[ CRASH ] " + fileName + " stopped with exit code 137") && starts() == 2);
+
+            Config.setSetting("RestartTime", 0);
+            WaitFor(() => Logged("[ EVENT ] Restarting " + fileName) && Logged("[ EVENT ] " + fileName + " closed")
+                && starts() == 3);
+
+            Config.setSetting("AutoRestart", false);
+            OnUi(() => Form.bot).Kill();
         }
     }
 }
