@@ -136,12 +136,17 @@ namespace LordsMonitor.Tests
         }
 
         [Fact]
-        public void BotIsStartedThenRestartedAfterACrashAndOnSchedule()
+        public void BotIsStartedAgainAfterAFailureACrashAndOnScheduleButNotWithoutAutoRestart()
         {
             string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LordsMobileBot");
             Func<int> starts = () => LogLines().Count(l => l.EndsWith("[ EVENT ] Started " + fileName));
-            Config.setSetting("FileName", fileName);
+            Func<int> errors = () => LogLines().Count(l => l.Contains("[ ERROR ] "));
+            int errorsBefore = errors();
+            Config.setSetting("FileName", fileName + "-missing");
             Config.setSetting("StartWaitTime", 1);
+            WaitFor(() => errors() >= errorsBefore + 2);
+
+            Config.setSetting("FileName", fileName);
             WaitFor(() => starts() == 1 && Logged("] LordsMobileBot started"));
 
             OnUi(() => Form.bot).Kill();
@@ -153,6 +158,9 @@ namespace LordsMonitor.Tests
 
             Config.setSetting("AutoRestart", false);
             OnUi(() => Form.bot).Kill();
+            WaitFor(() => OnUi(() => Form.bot) == null);
+            Thread.Sleep(2500);
+            Assert.Equal(3, starts());
         }
     }
 }
