@@ -40,8 +40,9 @@ namespace LordsMonitor
             {
                 string[] firstArray = line.Split('=');
                 // Only the text before the second '=' is kept as the value. A line without '='
-                // throws here, and so does a key that appears twice.
-                appSettings.Add(firstArray[0], firstArray[1]);
+                // is passed over, and a key that appears twice keeps its last value.
+                if (firstArray.Length < 2) { continue; }
+                appSettings[firstArray[0]] = firstArray[1];
             }
         }
 

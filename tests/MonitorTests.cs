@@ -58,6 +58,10 @@ namespace LordsMonitor.Tests
             Assert.False(Config.getSetting<bool>("NoSuchKey"));
             Assert.Contains("NoSuchKey=False", File.ReadAllLines(SettingsPath));
 
+            File.AppendAllLines(SettingsPath, new[] { "", "no equals sign", "Twice=1", "Twice=2" });
+            Config.LoadSettingsFile();
+            Assert.Equal(2, Config.getSetting<int>("Twice"));
+
             OnUi(() => Form.MinimizeToTrayBox.Checked = true);
             Assert.Contains("MinimizeToTray=True", File.ReadAllLines(SettingsPath));
             OnUi(() => Form.MinimizeToTrayBox.Checked = false);
